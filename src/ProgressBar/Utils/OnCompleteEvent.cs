@@ -1,0 +1,9 @@
+using System;
+using UnityEngine.Events;
+
+namespace ProgressBar.Utils
+{
+    [Serializable]
+    public class OnCompleteEvent : UnityEvent
+    { }
+}
