@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System;
-using UnityEngine.SocialPlatforms;
 using AppodealAds.Unity.Api;
 using AppodealAds.Unity.Common;
 
@@ -64,7 +63,7 @@ public class AdMobManager : MonoBehaviour {
 
 	private void FixedUpdate()
 	{
-		if(adsLoaded && ColoringManager.currentMode != ColoringManager.Mode.SHAPE_SELECTION)
+		if(adsLoaded && ColoringManager.currentMode != ColoringManager.ColorMode.SHAPE_SELECTION)
 		{
 			if (!calculationsDone) 
 			{
@@ -90,7 +89,7 @@ public class AdMobManager : MonoBehaviour {
 		bottomPanelInitialBottomPadding = bottomPanel.GetComponent<HorizontalLayoutGroup>().padding.bottom;
 
 		// Canvas' element positions being aligned with ads
-		if(GameManager.projectDesign == GameManager.Design.basic)
+		if(GameManager.projectDesign == GameManager.Design.first)
 		{
 			bottomPanelAdsPos = new Vector3(bottomPanel.position.x, bottomPanel.position.y + 1.25f, bottomPanel.position.z);
 			backButtonAdsPos = new Vector3 (backButton.position.x, backButton.position.y + 0.5f, backButton.position.z);
@@ -134,7 +133,7 @@ public class AdMobManager : MonoBehaviour {
 		if (ads) {
 
 			// Move elements of canvas to make space for ads
-			if(GameManager.projectDesign == GameManager.Design.basic)
+			if(GameManager.projectDesign == GameManager.Design.first)
 			{
 				backButton.position = backButtonAdsPos;
 				backing.position = backingAdsPos;
@@ -160,7 +159,7 @@ public class AdMobManager : MonoBehaviour {
 		} else {
 
 			// Move elements of canvas to initial positions
-			if(GameManager.projectDesign == GameManager.Design.basic)
+			if(GameManager.projectDesign == GameManager.Design.first)
 			{
 				backing.position = backingInitialPos;
 				colorField.position = colorFieldInitialPos;

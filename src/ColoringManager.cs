@@ -9,7 +9,7 @@ using SmartLocalization;
 
 public class ColoringManager : MonoBehaviour
 {
-    public enum ColorMode { Baby, Kid, Toddler}
+    public enum ColorMode { Baby, Kid, Toddler, SHAPE_SELECTION}
     private enum ToolType { pencil, eraser, paintBucket}
     private enum ToolSize { small, medium, big, extraBig}
     private const string PATH = "Content/lesson";

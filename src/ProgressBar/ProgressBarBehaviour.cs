@@ -169,7 +169,7 @@ namespace ProgressBar
                 }
                 else
                 {
-                    if (GameManager.projectDesign == GameManager.Design.basic)
+                    if (GameManager.projectDesign == GameManager.Design.first)
                     {
                         m_AttachedText.rectTransform.localPosition = new Vector3(m_AttachedText.rectTransform.localPosition.x, 32, m_AttachedText.rectTransform.localPosition.z);
 
