@@ -15,7 +15,7 @@ using UnityEngine.UI;
 
 public static class Host
 {
-    private static bool pointerOverDropdowns;
+    private static GameObject hovered;
 
     public static void Main(string[] args)
     {
@@ -60,13 +60,13 @@ public static class Host
                     Console.WriteLine("No active button " + words[1]);
                     return true;
                 }
-                Hover(Scenes.hoverTargets.Contains(target));
+                Hover(target);
                 Try(target.GetComponent<Button>().onClick.Invoke);
                 break;
             case "down":
             case "move":
                 Vector2 point = new Vector2(numbers[0], numbers[1]);
-                Hover(Scenes.hoverTargets.Any(go => go.activeInHierarchy && Contains(go, point)));
+                Hover(Scenes.hoverTargets.FirstOrDefault(go => go.activeInHierarchy && Contains(go, point)));
                 Input.SetMouse(true, point);
                 break;
             case "up":
@@ -85,7 +85,7 @@ public static class Host
                     Console.WriteLine("No active slider " + words[1]);
                     return true;
                 }
-                Hover(true);
+                Hover(slider);
                 Try(() => slider.GetComponent<Slider>().value = numbers[1]);
                 break;
             case "wait":
@@ -124,13 +124,20 @@ public static class Host
     }
 
     /// <summary>
-    /// The drawing scene's pointer-enter and pointer-exit triggers on its drop-downs.
+    /// The drawing scene's pointer-exit and pointer-enter triggers on its drop-downs, as the
+    /// pointer moves to target: the hover target that it is, or lies in, if any.
     /// </summary>
-    private static void Hover(bool over)
+    private static void Hover(GameObject target)
     {
-        GameObject third = GameObject.Find("ThirdScreen");
-        if (third != null && over != pointerOverDropdowns)
-            third.GetComponent<ColoringManager>().pointerOverDropdowns = over;
-        pointerOverDropdowns = over;
+        while (target != null && !Scenes.hoverTargets.Contains(target))
+            target = target.transform.parent == null ? null : target.transform.parent.gameObject;
+        GameObject third = GameObject.Find(Globals.thirdScreen);
+        if (target == hovered || third == null)
+            return;
+        if (hovered != null)
+            third.GetComponent<ColoringManager>().pointerOverDropdowns = false;
+        if (target != null)
+            third.GetComponent<ColoringManager>().pointerOverDropdowns = true;
+        hovered = target;
     }
 }

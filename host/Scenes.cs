@@ -157,8 +157,8 @@ public static class Scenes
         shareButtons.SetActive(false);
 
         GameObject arrows = Panel("arrows", third, 0f, 0.4f, 1f, 0.6f);
-        Button("Previous", arrows, 0f, 0f, 0.08f, 1f, () => coloring.ChangeLesson(false));
-        Button("Next", arrows, 0.92f, 0f, 1f, 1f, () => coloring.ChangeLesson(true));
+        GameObject previous = Button("Previous", arrows, 0f, 0f, 0.08f, 1f, () => coloring.ChangeLesson(false));
+        GameObject next = Button("Next", arrows, 0.92f, 0f, 1f, 1f, () => coloring.ChangeLesson(true));
 
         GameObject pickColorWindow = Panel("pickColorWindow", third, 0.2f, 0.15f, 0.8f, 0.85f, typeof(Image));
         Image pickHeader = Panel("header", pickColorWindow, 0.1f, 0.85f, 0.9f, 1f, typeof(Image)).GetComponent<Image>();
@@ -192,7 +192,7 @@ public static class Scenes
         coloring.gameManager = gameManager;
         coloring.underBacking = underBacking;
         coloring.transparentImagesContainer = transparentImages;
-        coloring.babyModeObjects = new GameObject[] { arrows, width };
+        coloring.babyModeObjects = new GameObject[] { previous, next, width };
         coloring.kidModeObjects = new GameObject[] { bottom, palette, switchMode };
         coloring.toddlerModeObjects = new GameObject[] { bottom, palette, switchMode, tool, width };
         coloring.onScreenshotDisableObjects = new GameObject[] { buttons, bottom, arrows, width };

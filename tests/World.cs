@@ -17,6 +17,11 @@ public static class World
     public static readonly Color PaletteColor = new Color(200 / 255f, 100 / 255f, 50 / 255f, 1f);
 
     public static string Folder { get; private set; }
+
+    /// <summary>
+    /// The colour map of the lessons that Start makes; a test may swap it before Start.
+    /// </summary>
+    public static Func<int, int, Color> Map = MapColor;
     public static StringWriter Log { get; private set; }
 
     /// <summary>
@@ -47,11 +52,12 @@ public static class World
         {
             string path = "Content/lesson" + lesson.ToString("00") + "/";
             Directory.CreateDirectory(Path.Combine(Folder, path));
-            Save(path + "img_ico", Width, Height, MapColor);
-            Save(path + "img", Width, Height, MapColor);
-            Save(path + "img_map", Width, Height, MapColor);
-            Save(path + "img_trans", Width, Height, (x, y) => MapColor(x, y) == Color.clear ? Color.clear : new Color(0f, 0f, 0f, 0.1f));
+            Save(path + "img_ico", Width, Height, Map);
+            Save(path + "img", Width, Height, Map);
+            Save(path + "img_map", Width, Height, Map);
+            Save(path + "img_trans", Width, Height, (x, y) => Map(x, y) == Color.clear ? Color.clear : new Color(0f, 0f, 0f, 0.1f));
         }
+        Map = MapColor;
         GameManager.allLessons = null;
         GameManager.selectedPicture = null;
         GameManager.inThirdScreen = false;
@@ -85,17 +91,22 @@ public static class World
         return GameObject.Find(name).GetComponent<T>();
     }
 
+    public static Texture2D Texture(string image)
+    {
+        return Find<UnityEngine.UI.Image>(image).sprite.texture;
+    }
+
     /// <summary>
     /// The screen point over texture pixel (x, y) of the named image, as a host command's
     /// coordinates.
     /// </summary>
-    public static string At(string image, int x, int y)
+    public static string At(string image, int x, int y, int width = Width, int height = Height)
     {
         RectTransform rect = Find<RectTransform>(image);
         Vector3 min = rect.TransformPoint(rect.rect.min);
         Vector3 max = rect.TransformPoint(rect.rect.max);
-        float sx = min.x + (x + 0.5f) * (max.x - min.x) / Width;
-        float sy = min.y + (y + 0.5f) * (max.y - min.y) / Height;
+        float sx = min.x + (x + 0.5f) * (max.x - min.x) / width;
+        float sy = min.y + (y + 0.5f) * (max.y - min.y) / height;
         return sx.ToString(System.Globalization.CultureInfo.InvariantCulture) + " " + sy.ToString(System.Globalization.CultureInfo.InvariantCulture);
     }
 
