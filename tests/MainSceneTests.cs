@@ -117,6 +117,7 @@ public class MainSceneTests
     {
         World.Start(1, 2, 3, 4, 5, 6, 7, 8, 9, 10);
         World.Run("wait 2", "down 5 5", "up", "tap kid_button", "tap picture10");
+        Assert.Equal(10, GameManager.allLessons.Length);
         Assert.Equal(10, GameManager.selectedPicture.lessonID);
         Assert.Same(Resources.Load("Content/lesson10/img", typeof(Texture2D)), Game.previewImage.sprite.texture);
         World.Run("tap picture2");

@@ -41,7 +41,7 @@ public static class World
 
     public static void Start(params int[] lessonNumbers)
     {
-        Folder = Path.Combine(Path.GetTempPath(), "coloring-" + Guid.NewGuid().ToString("N"));
+        Folder = Path.Combine(Path.GetTempPath(), "coloring-" + Guid.NewGuid().ToString("N"), "Assets", "Resources");
         string shipped = Path.Combine(AppContext.BaseDirectory, "../../../../Assets/Resources");
         Directory.CreateDirectory(Path.Combine(Folder, "Localization/en"));
         File.Copy(Path.Combine(shipped, "Language.en.txt"), Path.Combine(Folder, "Language.en.txt"));
