@@ -54,14 +54,11 @@ public static class Host
             case "quit":
                 return false;
             case "tap":
-                GameObject target = GameObject.Find(words[1]);
-                if (target == null || target.GetComponent<Button>() == null)
-                {
-                    Console.WriteLine("No active button " + words[1]);
+                Button button = Control<Button>(words[1]);
+                if (button == null)
                     return true;
-                }
-                Hover(target);
-                Try(target.GetComponent<Button>().onClick.Invoke);
+                Hover(button.gameObject);
+                Try(button.onClick.Invoke);
                 break;
             case "down":
             case "move":
@@ -79,14 +76,11 @@ public static class Host
                 Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1]));
                 break;
             case "slide":
-                GameObject slider = GameObject.Find(words[1]);
-                if (slider == null || slider.GetComponent<Slider>() == null)
-                {
-                    Console.WriteLine("No active slider " + words[1]);
+                Slider slider = Control<Slider>(words[1]);
+                if (slider == null)
                     return true;
-                }
-                Hover(slider);
-                Try(() => slider.GetComponent<Slider>().value = numbers[1]);
+                Hover(slider.gameObject);
+                Try(() => slider.value = numbers[1]);
                 break;
             case "wait":
                 frames = Math.Max(1, (int)Math.Round(numbers[0] / Time.deltaTime));
@@ -98,6 +92,18 @@ public static class Host
         for (int i = 0; i < frames; i++)
             PlayerLoop.RunFrame();
         return true;
+    }
+
+    /// <summary>
+    /// The control of that type on the active object of that name, or null, said.
+    /// </summary>
+    private static T Control<T>(string name) where T : Component
+    {
+        GameObject go = GameObject.Find(name);
+        T control = go == null ? null : go.GetComponent<T>();
+        if (control == null)
+            Console.WriteLine("No active " + typeof(T).Name + " " + name);
+        return control;
     }
 
     /// <summary>
