@@ -71,7 +71,7 @@ namespace UnityEngine
 
     public sealed class GameObject : Object
     {
-        internal readonly List<Component> components = new List<Component>();
+        internal List<Component> components = new List<Component>();
         private bool m_Active = true;
 
         public int layer;
@@ -247,7 +247,7 @@ namespace UnityEngine
         {
             GameObject copy = (GameObject)ShallowCopy();
             map[this] = copy;
-            typeof(GameObject).GetField("components", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(copy, new List<Component>());
+            copy.components = new List<Component>();
             copy.transform = null;
             foreach (Component component in components)
             {

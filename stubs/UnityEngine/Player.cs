@@ -11,7 +11,7 @@ namespace UnityEngine
 {
     public enum KeyCode { None = 0, Escape = 27 }
 
-    public enum RuntimePlatform { WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxEditor = 16 }
+    public enum RuntimePlatform { IPhonePlayer = 8, Android = 11, LinuxEditor = 16 }
 
     public struct Touch
     {

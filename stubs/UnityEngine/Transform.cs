@@ -3,13 +3,12 @@
  * Unity's documented rect maths. A root RectTransform is laid out against the screen, so world
  * units are screen pixels.
  */
-using System.Collections;
 using System.Collections.Generic;
 using UnityEngine.SceneManagement;
 
 namespace UnityEngine
 {
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal List<Transform> children = new List<Transform>();
         private Transform m_Parent;
@@ -21,10 +20,6 @@ namespace UnityEngine
             get { return m_Parent; }
             set { SetParent(value); }
         }
-
-        public int childCount { get { return children.Count; } }
-        public Transform GetChild(int index) { return children[index]; }
-        public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 
         public virtual Vector3 localPosition
         {
@@ -98,11 +93,6 @@ namespace UnityEngine
                 if (child.name == name)
                     return child;
             return null;
-        }
-
-        public Transform Find(string name)
-        {
-            return FindChild(name);
         }
 
         internal override Component CopyFor(GameObject owner)
