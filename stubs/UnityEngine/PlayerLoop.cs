@@ -25,6 +25,11 @@ namespace UnityEngine
         private static List<Routine> waiting = new List<Routine>();
 
         /// <summary>
+        /// Each script type's message methods, looked up once: every frame calls them.
+        /// </summary>
+        private static readonly Dictionary<(Type, string), MethodInfo> messages = new Dictionary<(Type, string), MethodInfo>();
+
+        /// <summary>
         /// Runs one frame of the active scene.
         /// </summary>
         public static void RunFrame()
@@ -111,9 +116,13 @@ namespace UnityEngine
 
         private static void Call(MonoBehaviour behaviour, string message)
         {
-            MethodInfo method = null;
-            for (Type type = behaviour.GetType(); method == null && type != typeof(MonoBehaviour); type = type.BaseType)
-                method = type.GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
+            MethodInfo method;
+            if (!messages.TryGetValue((behaviour.GetType(), message), out method))
+            {
+                for (Type type = behaviour.GetType(); method == null && type != typeof(MonoBehaviour); type = type.BaseType)
+                    method = type.GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
+                messages[(behaviour.GetType(), message)] = method;
+            }
             if (method == null)
                 return;
             try
