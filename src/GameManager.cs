@@ -211,7 +211,7 @@ public class GameManager : MonoBehaviour
     {
         // The previous preview texture is released first, and UnloadUnusedAssets then frees
         // anything left unreferenced.
-        if (selectedPicture != null)
+        if (selectedPicture != null && selectedPicture.previewSprite != null)
             Resources.UnloadAsset(selectedPicture.previewSprite.texture);
 
         selectedPicture = null;

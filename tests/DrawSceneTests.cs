@@ -122,6 +122,18 @@ public class DrawSceneTests
     }
 
     [Fact]
+    public void BackAfterNextPreviewsTheReachedLessonAndAnotherCanBeOpened()
+    {
+        World.Draw("baby_button", 1, 2, 3);
+        World.Run("tap Next", "wait 3", "tap back", "wait 3");
+        Assert.DoesNotContain("Exception", World.Log.ToString());
+        Assert.Same(Resources.Load("Content/lesson02/img", typeof(Texture2D)), World.Find<Image>("preview").sprite.texture);
+        World.Run("tap picture3", "tap draw", "wait 3");
+        Assert.Equal(3, GameManager.selectedPicture.lessonID);
+        Assert.Same(Resources.Load("Content/lesson03/img", typeof(Texture2D)), World.Find<Image>("revealImage").sprite.texture);
+    }
+
+    [Fact]
     public void BackReleasesTheDrawingAndReturnsToTheSelectedLesson()
     {
         World.Draw("kid_button", 1, 2);
