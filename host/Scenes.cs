@@ -74,6 +74,7 @@ public static class Scenes
         prefabs.SetActive(false);
         GameObject picturePrefab = Panel("picture", prefabs, 0f, 0f, 0f, 0f, typeof(Image), typeof(Button), typeof(LayoutElement), typeof(picture));
 
+        gameManager.paidAppLink = "market://details?id=com.example.coloringbook.paid";
         gameManager.previewImage = preview;
         gameManager.infoWindow = info;
         gameManager.tooltip = tooltip;

@@ -140,10 +140,10 @@ public class MainSceneTests
         Application.companyName = "Happy Kids";
         World.Run("wait 2", "down 5 5", "up", "tap more_apps", "tap paid_app");
         Assert.Contains("OpenURL market://developer?id=Happy%20Kids", World.Log.ToString());
-        Assert.Contains("Exception: No link to a paid application.", World.Log.ToString());
-        Game.paidAppLink = "market://details?id=paid";
+        Assert.Contains("OpenURL market://details?id=com.example.coloringbook.paid", World.Log.ToString());
+        Game.paidAppLink = null;
         World.Run("tap paid_app");
-        Assert.Contains("OpenURL market://details?id=paid", World.Log.ToString());
+        Assert.Contains("Exception: No link to a paid application.", World.Log.ToString());
     }
 
     [Fact]
