@@ -1,6 +1,6 @@
 /*
  * The host: what the Unity player does for the game. It registers the builders of the scenes
- * "main" and "drawScene", loads "main" on a 1280 x 720 screen, then runs one input command a line
+ * "main" and "drawScene", loads "main" on a 720 x 1280 screen, then runs one input command a line
  * from standard input, each for at least one frame:
  *   tap NAME | down X Y | move X Y | up | pinch X1 Y1 X2 Y2 | key Escape | slide NAME VALUE |
  *   wait SECONDS | quit
@@ -31,8 +31,8 @@ public static class Host
         if (resourcesFolder != null)
             Resources.root = resourcesFolder;
         PlayerLoop.Reset();
-        Screen.width = 1280;
-        Screen.height = 720;
+        Screen.width = 720;
+        Screen.height = 1280;
         SceneManager.Register("main", Scenes.BuildMain);
         SceneManager.Register("drawScene", Scenes.BuildDraw);
         SceneManager.LoadScene("main");

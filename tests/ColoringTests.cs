@@ -30,7 +30,7 @@ public class ColoringTests
     public void TheSliderSetsTheBrushAndAPressLandsOnTheMatchingPixel()
     {
         World.Draw("baby_button", 1);
-        World.Run("tap width", "slide widthSlider 0", "down 412.7 224.1", "up");
+        World.Run("tap width", "slide widthSlider 0", "down " + World.At("template", 50, 20), "up");
         Texture2D cover = World.Texture("underBacking");
         Assert.Equal(0f, cover.GetPixel(50, 20).a);
         Assert.Equal(0f, cover.GetPixel(53, 20).a);

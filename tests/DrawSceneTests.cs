@@ -28,13 +28,13 @@ public class DrawSceneTests
         RectTransform bottom = World.Find<RectTransform>("bottom panel");
         Assert.True(AdMobManager.adsLoaded);
         Assert.Contains("Appodeal: shown 4", World.Log.ToString());
-        Assert.Equal(720 * 0.085f, bottom.offsetMax.y, 3);
-        Assert.Equal(79, bottom.GetComponent<HorizontalLayoutGroup>().padding.bottom);
-        Assert.Equal(669.6f + 0.5f, World.Find<Transform>("header").position.y, 3);
+        Assert.Equal(Screen.height * 0.085f, bottom.offsetMax.y, 3);
+        Assert.Equal((int)(Screen.height * 0.11f), bottom.GetComponent<HorizontalLayoutGroup>().padding.bottom);
+        Assert.Equal(Screen.height * 0.93f + 0.5f, World.Find<Transform>("header").position.y, 3);
         World.Find<AdMobManager>("Canvas").Resize(false);
         Assert.Equal(0f, bottom.offsetMax.y, 3);
         Assert.Equal(0, bottom.GetComponent<HorizontalLayoutGroup>().padding.bottom);
-        Assert.Equal(669.6f, World.Find<Transform>("header").position.y, 3);
+        Assert.Equal(Screen.height * 0.93f, World.Find<Transform>("header").position.y, 3);
         World.Run("key Escape", "wait 0.1");
         Assert.False(AdMobManager.adsLoaded);
         Assert.EndsWith("Appodeal: hidden 4\n", World.Log.ToString().Replace("\r", ""));
@@ -47,26 +47,54 @@ public class DrawSceneTests
         World.Run("tap switchMode");
         Assert.Same(World.Find<ColoringManager>("ThirdScreen").modes[1], World.Find<Image>("switchMode").sprite);
         Assert.Equal("Zoom and drag mode", World.Find<Transform>("background").FindChild("Text").GetComponent<Text>().text);
-        World.Run("pinch 500 300 700 300", "pinch 450 300 750 300", "pinch 440 300 760 300");
+        World.Run("pinch 300 500 300 700", "pinch 300 450 300 750", "pinch 300 440 300 760");
         Assert.Equal(1.2f, Scale.x, 4);
-        World.Run("pinch 600 300 700 300");
+        World.Run("pinch 300 600 300 700");
         Assert.Equal(1.1f, Scale.x, 4);
         for (int i = 1; i < 30; i++)
-            World.Run("pinch 0 300 " + (100 + 30 * i) + " 300");
+            World.Run("pinch 300 0 300 " + (100 + 30 * i));
         Assert.Equal(3f, Scale.x, 4);
         World.Run("wait 3");
         Assert.Null(GameObject.Find("tooltip"));
-        World.Run("tap color_blue", "pinch 500 300 700 300", "pinch 100 300 1000 300");
+        World.Run("tap color_blue", "pinch 300 500 300 700", "pinch 300 100 300 1000");
         Assert.Same(World.Find<ColoringManager>("ThirdScreen").modes[0], World.Find<Image>("switchMode").sprite);
         Assert.Equal("Drawing mode", World.Find<Transform>("background").FindChild("Text").GetComponent<Text>().text);
         Assert.Equal(3f, Scale.x, 4);
     }
 
     [Fact]
+    public void WideAndUprightPicturesLieInsideTheColourField()
+    {
+        World.Size = lesson => lesson == 1 ? new[] { 240, 160 } : new[] { 120, 200 };
+        World.Draw("kid_button", 1, 2);
+        AssertInsideTheField("template");
+        World.Run("tap back", "wait 3", "tap picture2", "tap draw", "wait 3");
+        AssertInsideTheField("template");
+        World.Run("tap back", "wait 3", "tap back", "tap baby_button", "tap draw", "wait 3");
+        AssertInsideTheField("revealImage");
+        World.Run("tap Previous", "wait 2");
+        Assert.Equal(1, GameManager.selectedPicture.lessonID);
+        AssertInsideTheField("revealImage");
+    }
+
+    private static void AssertInsideTheField(string image)
+    {
+        RectTransform field = World.Find<RectTransform>("ColorField");
+        RectTransform rect = World.Find<RectTransform>(image);
+        Vector3 fieldMin = field.TransformPoint(field.rect.min);
+        Vector3 fieldMax = field.TransformPoint(field.rect.max);
+        foreach (Vector3 corner in new[] { rect.TransformPoint(rect.rect.min), rect.TransformPoint(rect.rect.max) })
+        {
+            Assert.InRange(corner.x, fieldMin.x, fieldMax.x);
+            Assert.InRange(corner.y, fieldMin.y, fieldMax.y);
+        }
+    }
+
+    [Fact]
     public void BabyModeDoesNotZoom()
     {
         World.Draw("baby_button", 1);
-        World.Run("pinch 500 300 700 300", "pinch 100 300 1000 300");
+        World.Run("pinch 300 500 300 700", "pinch 300 100 300 1000");
         Assert.Equal(1f, Scale.x);
     }
 

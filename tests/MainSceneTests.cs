@@ -46,7 +46,7 @@ public class MainSceneTests
         World.Start(1);
         World.Run("wait 2");
         Assert.NotNull(GameObject.Find("SplashScreen"));
-        World.Run("down 640 360", "up");
+        World.Run("down " + Screen.width / 2 + " " + Screen.height / 2, "up");
         Assert.Null(GameObject.Find("SplashScreen"));
         Assert.NotNull(GameObject.Find("FirstScreen"));
     }

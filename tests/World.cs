@@ -22,6 +22,10 @@ public static class World
     /// The colour map of the lessons that Start makes; a test may swap it before Start.
     /// </summary>
     public static Func<int, int, Color> Map = MapColor;
+    /// <summary>
+    /// The width and height of each lesson that Start makes; a test may swap it before Start.
+    /// </summary>
+    public static Func<int, int[]> Size = DefaultSize;
     public static StringWriter Log { get; private set; }
 
     /// <summary>
@@ -39,6 +43,11 @@ public static class World
         return x < 70 ? Red : x < 130 ? Green : Blue;
     }
 
+    private static int[] DefaultSize(int lesson)
+    {
+        return new[] { Width, Height };
+    }
+
     public static void Start(params int[] lessonNumbers)
     {
         Folder = Path.Combine(Path.GetTempPath(), "coloring-" + Guid.NewGuid().ToString("N"), "Assets", "Resources");
@@ -52,12 +61,14 @@ public static class World
         {
             string path = "Content/lesson" + lesson.ToString("00") + "/";
             Directory.CreateDirectory(Path.Combine(Folder, path));
-            Save(path + "img_ico", Width, Height, Map);
-            Save(path + "img", Width, Height, Map);
-            Save(path + "img_map", Width, Height, Map);
-            Save(path + "img_trans", Width, Height, (x, y) => Map(x, y) == Color.clear ? Color.clear : new Color(0f, 0f, 0f, 0.1f));
+            int[] size = Size(lesson);
+            Save(path + "img_ico", size[0], size[1], Map);
+            Save(path + "img", size[0], size[1], Map);
+            Save(path + "img_map", size[0], size[1], Map);
+            Save(path + "img_trans", size[0], size[1], (x, y) => Map(x, y) == Color.clear ? Color.clear : new Color(0f, 0f, 0f, 0.1f));
         }
         Map = MapColor;
+        Size = DefaultSize;
         GameManager.allLessons = null;
         GameManager.selectedPicture = null;
         GameManager.inThirdScreen = false;
