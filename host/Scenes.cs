@@ -275,7 +275,10 @@ public static class Scenes
         GameObject overlay = Panel("ProgressBar", canvas, 0f, 0f, 1f, 1f, typeof(CanvasGroup));
         GameObject block = Panel("block", overlay, 0f, 0f, 1f, 1f, typeof(Image));
         GameObject dlg = Panel("dlg", Panel("background", overlay, 0f, 0f, 1f, 1f), 0f, 0f, 1f, 1f, typeof(Image));
-        GameObject bar = Panel("bar", dlg, 0.1f, 0.15f, 0.9f, 0.45f, typeof(Image));
+        // The bar keeps its own size when the bar's Start shrinks dlg: the fill's width that the
+        // first Show records stays the bar's width.
+        GameObject bar = Panel("bar", dlg, 0.5f, 0.3f, 0.5f, 0.3f, typeof(Image));
+        bar.GetComponent<RectTransform>().sizeDelta = new Vector2(460f, 70f);
         GameObject fill = Panel("fill", bar, 0f, 0f, 1f, 1f, typeof(Image));
         Text text = Label(dlg, "Text", 0.5f, 1f).GetComponent<Text>();
         ProgressBarBehaviour behaviour = bar.AddComponent<ProgressBarBehaviour>();

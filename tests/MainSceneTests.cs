@@ -150,7 +150,9 @@ public class MainSceneTests
     public void ProgressOverlayCountsStepsShowsPercentAndHidesTheScreenBehind()
     {
         World.Start(1);
-        World.Run("wait 2", "down 5 5", "up", "tap kid_button");
+        World.Run("wait 2");
+        Assert.Equal(World.Find<RectTransform>("bar").rect.width, World.Find<RectTransform>("fill").rect.width, 3);
+        World.Run("down 5 5", "up", "tap kid_button");
         ProgressBarController progress = World.Find<ProgressBarController>("ProgressBar");
         CanvasGroup second = World.Find<CanvasGroup>("SecondScreen");
         progress.Show(false, true);
