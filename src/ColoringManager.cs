@@ -643,7 +643,7 @@ public class ColoringManager : MonoBehaviour
                                 GameObject.Find("Previous").SetActive(false);
                             }
                         }
-                        else if (GameManager.selectedPicture.lessonID == GameManager.allLessons[GameManager.allLessons.Count() - 1].lessonID
+                        if (GameManager.selectedPicture.lessonID == GameManager.allLessons[GameManager.allLessons.Count() - 1].lessonID
                             || GameManager.selectedPicture.lessonID >= GameManager.allLessons[GameManager.lastUnlockedLesson].lessonID)
                         {
                             if (GameObject.Find("Next") != null)

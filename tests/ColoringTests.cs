@@ -27,6 +27,14 @@ public class ColoringTests
     }
 
     [Fact]
+    public void BabyModeWithOneLessonHidesBothArrows()
+    {
+        World.Draw("baby_button", 1);
+        Assert.Null(GameObject.Find("Previous"));
+        Assert.Null(GameObject.Find("Next"));
+    }
+
+    [Fact]
     public void TheSliderSetsTheBrushAndAPressLandsOnTheMatchingPixel()
     {
         World.Draw("baby_button", 1);
