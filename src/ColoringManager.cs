@@ -398,7 +398,7 @@ public class ColoringManager : MonoBehaviour
         colorParts = new List<GameObject>();
         Resources.UnloadUnusedAssets();
 
-        StartCoroutine(SliceLesson());
+        yield return StartCoroutine(SliceLesson());
 
         for(int i = 0; i < maskTextures.Length; i ++)
             {
@@ -542,7 +542,7 @@ public class ColoringManager : MonoBehaviour
         masks = new List<GameObject>();
 
 
-        StartCoroutine(SliceLesson());
+        yield return StartCoroutine(SliceLesson());
 
         yield return null;
         for (int i = 0; i < maskTextures.Length; i++)
@@ -775,7 +775,7 @@ public class ColoringManager : MonoBehaviour
         progressBar.Show(true, true, string.Empty);
         yield return new WaitForSeconds(0.5f);
 
-        Clear();
+        yield return StartCoroutine(Clear());
         ClearMasks();
         ClearParts();
         if (ZoomAndDrag)

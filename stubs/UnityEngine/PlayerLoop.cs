@@ -2,7 +2,8 @@
  * Engine stand-in: the player loop that the host drives. Each frame: Awake for newly active
  * objects, Start, FixedUpdate, Update, then the coroutines that are due, in the order in which they
  * yielded; a scene load asked for during the frame happens at its end. Time is simulated: every
- * frame is one fixed step. An exception from a script is logged and the frame goes on.
+ * frame is one fixed step. A coroutine that yields another's Coroutine waits until that one ends.
+ * An exception from a script is logged and the frame goes on.
  */
 using System;
 using System.Collections;
@@ -18,6 +19,7 @@ namespace UnityEngine
         {
             public MonoBehaviour owner;
             public IEnumerator body;
+            public Coroutine coroutine;
             public int readyFrame;
             public double readyTime;
         }
@@ -137,8 +139,9 @@ namespace UnityEngine
 
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator body)
         {
-            Step(new Routine { owner = owner, body = body });
-            return new Coroutine();
+            Coroutine coroutine = new Coroutine();
+            Step(new Routine { owner = owner, body = body, coroutine = coroutine });
+            return coroutine;
         }
 
         /// <summary>
@@ -149,7 +152,10 @@ namespace UnityEngine
             try
             {
                 if (!routine.body.MoveNext())
+                {
+                    routine.coroutine.done = true;
                     return;
+                }
             }
             catch (Exception e)
             {
@@ -165,7 +171,7 @@ namespace UnityEngine
         {
             foreach (Routine routine in waiting.ToArray())
             {
-                if (routine.readyFrame > Time.frameCount || routine.readyTime > Time.time)
+                if (routine.readyFrame > Time.frameCount || routine.readyTime > Time.time || routine.body.Current is Coroutine inner && !inner.done)
                     continue;
                 waiting.Remove(routine);
                 if (!routine.owner.destroyed && routine.owner.gameObject.activeInHierarchy)
@@ -174,8 +180,9 @@ namespace UnityEngine
         }
     }
 
-    public sealed class Coroutine
+    public sealed class Coroutine : YieldInstruction
     {
+        internal bool done;
     }
 
     public class YieldInstruction
