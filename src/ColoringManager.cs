@@ -1207,6 +1207,11 @@ public class ColoringManager : MonoBehaviour
             {
                 while (previousMousePos != currentMousePos)
                 {
+                    if (previousMousePos.x - longFigureOffset < 0 || previousMousePos.x + longFigureOffset >= drawSprite.texture.width || previousMousePos.y - longFigureOffset < 0 || previousMousePos.y + longFigureOffset >= drawSprite.texture.height)
+                    {
+                        previousMousePos = currentMousePos;
+                        return;
+                    }
                     tempX = (int)previousMousePos.x;
                     tempY = (int)previousMousePos.y;
 
@@ -1219,6 +1224,11 @@ public class ColoringManager : MonoBehaviour
             }
             else
             {
+                if (currentMousePos.x - longFigureOffset < 0 || currentMousePos.x + longFigureOffset >= drawSprite.texture.width || currentMousePos.y - longFigureOffset < 0 || currentMousePos.y + longFigureOffset >= drawSprite.texture.height)
+                {
+                    previousMousePos = currentMousePos;
+                    return;
+                }
                 tempX = (int)currentMousePos.x;
                 tempY = (int)currentMousePos.y;
 
@@ -1578,7 +1588,7 @@ public class ColoringManager : MonoBehaviour
             {
                 while (previousMousePos != currentMousePos)
                 {
-                    if (previousMousePos.x - longFigureOffset < 0 || previousMousePos.x + longFigureOffset > drawSprite.texture.width || previousMousePos.y - longFigureOffset < 0 || previousMousePos.y + longFigureOffset > drawSprite.texture.height)
+                    if (previousMousePos.x - longFigureOffset < 0 || previousMousePos.x + longFigureOffset >= drawSprite.texture.width || previousMousePos.y - longFigureOffset < 0 || previousMousePos.y + longFigureOffset >= drawSprite.texture.height)
                     {
                         previousMousePos = currentMousePos;
                         return;
@@ -1621,7 +1631,7 @@ public class ColoringManager : MonoBehaviour
             }
             else
             {
-                if (currentMousePos.x - longFigureOffset < 0 || currentMousePos.x + longFigureOffset > drawSprite.texture.width || currentMousePos.y - longFigureOffset < 0 || currentMousePos.y + longFigureOffset > drawSprite.texture.height)
+                if (currentMousePos.x - longFigureOffset < 0 || currentMousePos.x + longFigureOffset >= drawSprite.texture.width || currentMousePos.y - longFigureOffset < 0 || currentMousePos.y + longFigureOffset >= drawSprite.texture.height)
                 {
                     previousMousePos = currentMousePos;
                     return;

@@ -95,6 +95,21 @@ public class ColoringTests
     }
 
     [Fact]
+    public void ABrushThatWouldCrossThePicturesEdgeLeavesIt()
+    {
+        World.Map = (x, y) => World.Red;
+        World.Draw("baby_button", 1);
+        World.Run("down " + World.At("template", 1, 50), "up");
+        Assert.Equal(Color.white, World.Texture("underBacking").GetPixel(1, 50));
+        Assert.DoesNotContain("Exception", World.Log.ToString());
+        World.Map = (x, y) => World.Red;
+        World.Draw("toddler_button", 1);
+        World.Run("tap width", "slide widthSlider 0", "down " + World.At("templateTwo", 197, 50), "up");
+        Assert.Equal(Color.white, World.Texture("colorImageTwo").GetPixel(197, 50));
+        Assert.DoesNotContain("Exception", World.Log.ToString());
+    }
+
+    [Fact]
     public void AStrokeOnTheBackgroundOrPastTheEdgePaintsNothing()
     {
         World.Draw("toddler_button", 1);
