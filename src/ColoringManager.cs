@@ -1411,6 +1411,10 @@ public class ColoringManager : MonoBehaviour
             {
                 return;
             }
+            if (toolType == ToolType.paintBucket && !Input.GetMouseButtonDown(0))
+            {
+                return;
+            }
             if (posX > 0 && posY > 0 && posX < template.sprite.texture.width && posY < template.sprite.texture.height && previousMousePos.x == -50)
             {
 
@@ -1470,6 +1474,7 @@ public class ColoringManager : MonoBehaviour
                     if(processedColor.a == 0)
                     {
                         drawingOnBackground = true;
+                        drawSprite = colorImageTwo.GetComponent<Image>().sprite;
                     }
                     else
                     {

@@ -92,6 +92,10 @@ public class ColoringTests
         Assert.Equal(World.Blue, picture.GetPixel(128, 85));
         Assert.Equal(Color.white, picture.GetPixel(100, 50));
         Assert.Equal(Color.white, picture.GetPixel(150, 50));
+
+        World.Run("down " + World.At("templateTwo", 5, 5), "move " + World.At("templateTwo", 40, 60), "up");
+        Assert.Equal(World.Blue, World.Texture("backing").GetPixel(5, 5));
+        Assert.Equal(Color.white, picture.GetPixel(40, 60));
     }
 
     [Fact]
