@@ -28,6 +28,7 @@ public class ProgressRadialTests
         radial.Value = 40f;
         PlayerLoop.RunFrame();
         Assert.Equal(40f, radial.Value);
+        RunFrames(20);
         Assert.Equal(0.4f, radial.GetComponent<Image>().fillAmount, 4);
         Assert.Equal("40 %", label.text);
     }
@@ -60,14 +61,20 @@ public class ProgressRadialTests
         OnCompleteEvent onComplete = (OnCompleteEvent)typeof(ProgressRadialBehaviour).GetField("OnCompleteMethods", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(radial);
         onComplete.AddListener(() => completed++);
         radial.Value = 100f;
-        PlayerLoop.RunFrame();
+        RunFrames(50);
         Assert.Equal(0, completed);
         radial.TriggerOnComplete = true;
         radial.Value = 50f;
-        PlayerLoop.RunFrame();
+        RunFrames(25);
         Assert.Equal(0, completed);
         radial.Value = 100f;
-        PlayerLoop.RunFrame();
-        Assert.True(completed > 0);
+        RunFrames(30);
+        Assert.Equal(1, completed);
+    }
+
+    private static void RunFrames(int count)
+    {
+        for (int i = 0; i < count; i++)
+            PlayerLoop.RunFrame();
     }
 }

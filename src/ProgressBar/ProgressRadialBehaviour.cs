@@ -81,9 +81,9 @@ namespace ProgressBar
                     TransitoryValue = 0f;
                 }
 
-                SetFillerSize (m_Value);
+                SetFillerSize (TransitoryValue);
 
-                if (TriggerOnComplete && isDone) {
+                if (TriggerOnComplete && isPaused && isDone) {
                     OnComplete ();
                 }
             }
