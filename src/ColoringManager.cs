@@ -1886,6 +1886,7 @@ public class ColoringManager : MonoBehaviour
         snapShot.ReadPixels(new Rect(0, 0, Screen.width, Screen.height), 0, 0);
         RenderTexture.active = null;
         Camera.main.targetTexture = null;
+        Destroy(snapShotRT);
         int pictureCount = PlayerPrefs.GetInt("SNAPSHOT_COUNT", 0);
         pictureCount++;
         PlayerPrefs.SetInt("SNAPSHOT_COUNT", pictureCount);
@@ -1893,7 +1894,7 @@ public class ColoringManager : MonoBehaviour
         {
             byte[] val = snapShot.EncodeToJPG(100);
 
-            System.IO.File.WriteAllBytes(Application.dataPath + "Picture" + System.DateTime.Now.Day.ToString() + System.DateTime.Now.Month.ToString() + pictureCount + ".jpg", val);
+            System.IO.File.WriteAllBytes(Application.dataPath + "/Picture" + System.DateTime.Now.Day.ToString() + System.DateTime.Now.Month.ToString() + pictureCount + ".jpg", val);
             gameManager.ShowTooltip(LanguageManager.Instance.GetTextValue("UCB2.SavedToGallery"), 3.0f);
         }
         if (Application.platform == RuntimePlatform.Android && intent == "save")
@@ -1939,6 +1940,7 @@ public class ColoringManager : MonoBehaviour
             }));
             gameManager.ShowTooltip(LanguageManager.Instance.GetTextValue("UCB2.OpeningShareMenu"), 3.0f);
         }
+        Destroy(snapShot);
         SetAvailableButtons(false);
         GameObject.Find("Canvas").GetComponent<AdMobManager>().Resize(true);
 

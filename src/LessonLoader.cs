@@ -77,6 +77,8 @@ public class LessonLoader : MonoBehaviour {
             picGO.GetComponent<RectTransform>().pivot = new Vector2(0.5f, 0.5f);
             picGO.GetComponent<LayoutElement>().preferredHeight = iconPreferredHeight;
             picGO.GetComponent<LayoutElement>().preferredWidth = iconPreferredWidth;
+            if (i == GameManager.allLessons.Length)
+                Array.Resize(ref GameManager.allLessons, i + 30);
             GameManager.allLessons[i] = pictureComponent;
             Button but = picGO.GetComponent<Button>();
             AddListener(but, pictureComponent);
@@ -86,7 +88,7 @@ public class LessonLoader : MonoBehaviour {
             yield return new WaitForEndOfFrame();
             i++;            
         }
-        // Drops the unused tail of the 30 slots.
+        // Drops the unused tail of the slots.
         CutLessonsArray();        
         GameManager.lastUnlockedLesson = GameManager.allLessons.Length-1;
         LockLessons();

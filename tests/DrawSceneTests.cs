@@ -131,7 +131,7 @@ public class DrawSceneTests
         Assert.NotEqual(0f, World.Find<RectTransform>("bottom panel").offsetMax.y);
         Assert.Equal(before + 1, PlayerPrefs.GetInt("SNAPSHOT_COUNT", 0));
         Assert.Equal("Saved to the gallery", World.Find<Transform>("background").FindChild("Text").GetComponent<Text>().text);
-        string file = Application.dataPath + "Picture" + System.DateTime.Now.Day + System.DateTime.Now.Month + (before + 1) + ".jpg";
+        string file = Application.dataPath + "/Picture" + System.DateTime.Now.Day + System.DateTime.Now.Month + (before + 1) + ".jpg";
         Assert.Equal(new byte[] { 0xFF, 0xD8 }, File.ReadAllBytes(file)[0..2]);
         World.Run("tap shareButtonDropdowns", "tap share", "wait 0.1");
         Assert.Equal(before + 2, PlayerPrefs.GetInt("SNAPSHOT_COUNT", 0));

@@ -99,7 +99,7 @@ namespace ProgressBar
                 return;
             }
             fillBackround = GameObject.Find("dlg").GetComponent<Image>();
-            fillProgress = GameObject.Find("dlg").GetComponentInChildren<Image>();
+            fillProgress = m_FillRect.GetComponent<Image>();
 
             m_FillerInfo = new FillerProperty(0f, m_FillRect.rect.width);
             m_Value = new ProgressValue(0f, m_FillerInfo.MaxWidth);
