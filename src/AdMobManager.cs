@@ -185,7 +185,7 @@ public class AdMobManager : MonoBehaviour {
 		}
 	}
 
-	public class asd : IRewardedVideoAdListener
+	public class RewardedVideoCallbackListener : IRewardedVideoAdListener
 	{
 		public void onRewardedVideoClosed()
 		{
