@@ -230,8 +230,6 @@ public class GameManager : MonoBehaviour
 
         selectedPicture = sender;
 
-        Texture2D previewImageBackgroundTexture = previewImage.sprite.texture;
-        RectTransform imageSize = previewImage.gameObject.GetComponent<RectTransform>();
         if(initialPreviewImageSize == Vector2.zero)
             initialPreviewImageSize = new Vector2(previewImage.gameObject.GetComponent<RectTransform>().rect.size.x, previewImage.gameObject.GetComponent<RectTransform>().rect.size.y);
     }
