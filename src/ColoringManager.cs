@@ -237,8 +237,8 @@ public class ColoringManager : MonoBehaviour
                     yield return new WaitForEndOfFrame();
                     progressBar.Value++;
                     underBacking.GetComponent<Image>().sprite = Sprite.Create(coloredTexture, new Rect(0, 0, coloredTexture.width, coloredTexture.height), Vector2.zero);
-                    ((GameObject.Find("ColorField").GetComponent<Image>()) as Image).enabled = false;
-                    ((GameObject.Find("ColorField").GetComponent<Mask>()) as Mask).enabled = false;
+                    GameObject.Find("ColorField").GetComponent<Image>().enabled = false;
+                    GameObject.Find("ColorField").GetComponent<Mask>().enabled = false;
                     yield return new WaitForEndOfFrame();
                     progressBar.Value++;
                     progressBar.Hide();
@@ -286,8 +286,8 @@ public class ColoringManager : MonoBehaviour
                     {
                         colorImage.GetComponent<Image>().color = Color.clear;
                     }
-                    ((GameObject.Find("ColorField").GetComponent<Image>()) as Image).enabled = true;
-                    ((GameObject.Find("ColorField").GetComponent<Mask>()) as Mask).enabled = true;
+                    GameObject.Find("ColorField").GetComponent<Image>().enabled = true;
+                    GameObject.Find("ColorField").GetComponent<Mask>().enabled = true;
 
                     ResizeRect(containerScrollRect.gameObject.transform.FindChild("Scrollable").gameObject, GameManager.selectedPicture.template.texture);
                     colorImage.GetComponent<RectTransform>().offsetMin = colorImage.transform.parent.GetComponent<RectTransform>().offsetMin * -1;
@@ -548,7 +548,7 @@ public class ColoringManager : MonoBehaviour
         for (int i = 0; i < maskTextures.Length; i++)
         {
 
-            GameObject mask = Instantiate(maskPrefab) as GameObject;
+            GameObject mask = Instantiate(maskPrefab);
 
             RectTransform maskRectTransform =mask.GetComponent<RectTransform>();
 
