@@ -1390,7 +1390,7 @@ public class ColoringManager : MonoBehaviour
                 colorImageTwo.GetComponent<Image>().sprite.texture.Apply();
                 if (currentMask != null && currentMask.FindChild(DRAWCONTENTS) != null)
                 {
-                    currentMask.FindChild("DrawContents").GetComponent<RectTransform>().localScale = new Vector3(1, 1, 2);
+                    currentMask.FindChild(DRAWCONTENTS).GetComponent<RectTransform>().localScale = new Vector3(1, 1, 2);
                     currentMask.gameObject.SetActive(false);
                 }
             }
@@ -1577,7 +1577,7 @@ public class ColoringManager : MonoBehaviour
                 colorImageTwo.GetComponent<Image>().sprite.texture.Apply();
                 
                 if (currentMask != null) {
-                    currentMask.FindChild("DrawContents").GetComponent<RectTransform>().localScale = new Vector3(1, 1, 2);
+                    currentMask.FindChild(DRAWCONTENTS).GetComponent<RectTransform>().localScale = new Vector3(1, 1, 2);
                     currentMask.gameObject.SetActive(false);
                 }
 
@@ -1975,7 +1975,7 @@ public class ColoringManager : MonoBehaviour
                 {
                     continue;
                 }
-                coloredTexture = mask.transform.FindChild("DrawContents").GetComponent<Image>().sprite.texture;
+                coloredTexture = mask.transform.FindChild(DRAWCONTENTS).GetComponent<Image>().sprite.texture;
 
                 for (int y = 0; y < coloredTexture.height; y++)
                 {
@@ -1986,7 +1986,7 @@ public class ColoringManager : MonoBehaviour
                     }
                 }
                 coloredTexture.Apply();
-                mask.transform.FindChild("DrawContents").GetComponent<RectTransform>().localScale = new Vector3(1, 1, 1);
+                mask.transform.FindChild(DRAWCONTENTS).GetComponent<RectTransform>().localScale = new Vector3(1, 1, 1);
             }
 
 
