@@ -1207,7 +1207,7 @@ public class ColoringManager : MonoBehaviour
             {
                 while (previousMousePos != currentMousePos)
                 {
-                    if (previousMousePos.x - longFigureOffset < 0 || previousMousePos.x + longFigureOffset >= drawSprite.texture.width || previousMousePos.y - longFigureOffset < 0 || previousMousePos.y + longFigureOffset >= drawSprite.texture.height)
+                    if (BrushCrossesEdge(previousMousePos))
                     {
                         previousMousePos = currentMousePos;
                         return;
@@ -1224,7 +1224,7 @@ public class ColoringManager : MonoBehaviour
             }
             else
             {
-                if (currentMousePos.x - longFigureOffset < 0 || currentMousePos.x + longFigureOffset >= drawSprite.texture.width || currentMousePos.y - longFigureOffset < 0 || currentMousePos.y + longFigureOffset >= drawSprite.texture.height)
+                if (BrushCrossesEdge(currentMousePos))
                 {
                     previousMousePos = currentMousePos;
                     return;
@@ -1362,6 +1362,14 @@ public class ColoringManager : MonoBehaviour
         posX = (int)(template.sprite.texture.width * Xpart);
         posY = (int)(template.sprite.texture.height * Ypart);
         return new Vector2(posX, posY);
+    }
+
+    /// <summary>
+    /// True when a brush centred at position would reach past the edge of the texture being drawn on.
+    /// </summary>
+    private bool BrushCrossesEdge(Vector3 position)
+    {
+        return position.x - longFigureOffset < 0 || position.x + longFigureOffset >= drawSprite.texture.width || position.y - longFigureOffset < 0 || position.y + longFigureOffset >= drawSprite.texture.height;
     }
 
     private void PixelDraw()
@@ -1593,7 +1601,7 @@ public class ColoringManager : MonoBehaviour
             {
                 while (previousMousePos != currentMousePos)
                 {
-                    if (previousMousePos.x - longFigureOffset < 0 || previousMousePos.x + longFigureOffset >= drawSprite.texture.width || previousMousePos.y - longFigureOffset < 0 || previousMousePos.y + longFigureOffset >= drawSprite.texture.height)
+                    if (BrushCrossesEdge(previousMousePos))
                     {
                         previousMousePos = currentMousePos;
                         return;
@@ -1636,7 +1644,7 @@ public class ColoringManager : MonoBehaviour
             }
             else
             {
-                if (currentMousePos.x - longFigureOffset < 0 || currentMousePos.x + longFigureOffset >= drawSprite.texture.width || currentMousePos.y - longFigureOffset < 0 || currentMousePos.y + longFigureOffset >= drawSprite.texture.height)
+                if (BrushCrossesEdge(currentMousePos))
                 {
                     previousMousePos = currentMousePos;
                     return;
